@@ -48,7 +48,7 @@ namespace NumMagicCube
         
         public static void initSetting()
         {
-            string fName = Directory.GetParent(Environment.SystemDirectory).FullName + "\\" + DataMoudle.setFileName;
+            string fName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), DataMoudle.setFileName);
             FileInfo fInfo = new FileInfo(fName);
             IniFile ini = DataMoudle.getINIFile();            
             string addStr;
@@ -231,14 +231,9 @@ namespace NumMagicCube
 
         public static IniFile getINIFile()
         {
-            string winPath= "";
-            string tmp;
-            // For "C:\Windows", tmp is "\Windows" and winPath becomes "C:\\Windows".
-            tmp = Directory.GetParent(Environment.SystemDirectory).FullName.Substring(Directory.GetParent(Environment.SystemDirectory).FullName.IndexOf("\\"));
-            winPath = Directory.GetParent(Environment.SystemDirectory).FullName.Substring(0, Directory.GetParent(Environment.SystemDirectory).FullName.IndexOf(":") + 1) + "\\" + tmp;
-            // The INI file lives in the Windows directory, the parent of the system directory.
-            // initSetting checks for it in the same place.
-            return new IniFile(winPath + "\\\\" + DataMoudle.setFileName);
+            // The INI file lives in the Windows directory; under Mono that folder is "", so the
+            // file is the working folder's. initSetting checks for it in the same place.
+            return new IniFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), DataMoudle.setFileName));
         }
 
         public static void writeSetting(string section, string keyName, string val)

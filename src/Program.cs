@@ -1,0 +1,12 @@
+namespace NumMagicCube
+{
+    static class Program
+    {
+        static void Main()
+        {
+            DataMoudle.initSetting();
+            DataMoudle.initPrvcCityData();
+            DataMoudle.initRegionData();
+        }
+    }
+}
