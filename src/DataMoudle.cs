@@ -165,9 +165,8 @@ namespace NumMagicCube
                     line = str.Split('*');
                     if (line != null && line.Length > 1 && line[0] != null && line[1] != null)
                     {
-                        // Dictionary.Add throws on a duplicate key. The catch below then ends the
-                        // read, and the entries loaded so far stay in prvcCityData.
-                        DataMoudle.prvcCityData.Add(line[0],line[1]);
+                        // A repeated key takes the later line's value.
+                        DataMoudle.prvcCityData[line[0]] = line[1];
                         if (!init)
                         {
                             init = true;
