@@ -332,13 +332,11 @@ namespace NumMagicCube
                     if (num.Length == 0 || !rgx.IsMatch(num))
                         continue;
                     builder.Append(num);
-                    // The closing ")[0-9]+" is added only when the last item is kept. If the last
-                    // item is empty or not digits, the group is left open.
-                    if (i == (nums.Length - 1))
-                        builder.Append(")[0-9]+");
-                    else
-                        builder.Append("|");
+                    builder.Append("|");
                 }
+                // The group is closed whatever the last item is, without the "|" after the last
+                // kept item.
+                builder.Append(")[0-9]+").Replace("|)", ")");
             }
             return builder.ToString();
         }
