@@ -445,7 +445,7 @@ namespace NumMagicCube
                 Stream myResponseStream = response.GetResponseStream();
                 StreamReader reader = new StreamReader(myResponseStream, encoding);
                 string retString = reader.ReadToEnd();
-                
+                response.Close();
                 return retString;
             }
             catch (Exception)

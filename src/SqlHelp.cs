@@ -106,9 +106,9 @@ namespace NumMagicCube
                 else
                 {
                     Char[] read = new Char[length];
-                    // A single Read may return fewer characters than asked for, so the string is
-                    // built from count, not length.
-                    int count = sr.Read(read, 0, length);
+                    // ReadBlock reads until length characters or the end of the body, which may
+                    // come in several parts; the string is built from count, not length.
+                    int count = sr.ReadBlock(read, 0, length);
                     str = new String(read, 0, count);
                 }
 
@@ -134,7 +134,9 @@ namespace NumMagicCube
             httpWebRequest0.GetRequestStream().Close();
             HttpWebResponse httpWebResponse0 = (HttpWebResponse)httpWebRequest0.GetResponse();
             StreamReader streamReader = new StreamReader(httpWebResponse0.GetResponseStream());
-            return streamReader.ReadToEnd();
+            string str = streamReader.ReadToEnd();
+            httpWebResponse0.Close();
+            return str;
             }
             catch (Exception ex)
             {
