@@ -93,20 +93,20 @@ namespace NumMagicCube
                 cmmc = ini.IniReadValue(NumTagSection, "cmmc");
                 if (cmmc == null || cmmc.Length == 0)
                 {
-                    ini.IniWriteValue(NumTagSection, "cmmc", "134;135;136;137;138;139;147;150;151;152;154;157;158;159;187;188;183;182;184;178;172;198");
-                    cmmc = "134;135;136;137;138;139;147;150;151;152;154;157;158;159;187;188;183;182;184;178;172;198";
+                    ini.IniWriteValue(NumTagSection, "cmmc", defaultCmmc);
+                    cmmc = defaultCmmc;
                 }
                 cutc = ini.IniReadValue(NumTagSection, "cutc");
                 if (cutc == null || cutc.Length == 0)
                 {
-                    ini.IniWriteValue(NumTagSection, "cutc", "130;131;132;145;155;156;185;186;166;176;175;171");
-                    cutc = "130;131;132;145;155;156;185;186;166;176;175;171";
+                    ini.IniWriteValue(NumTagSection, "cutc", defaultCutc);
+                    cutc = defaultCutc;
                 }
                 ctc = ini.IniReadValue(NumTagSection, "ctc");
                 if (ctc == null || ctc.Length == 0)
                 {
-                    ini.IniWriteValue(NumTagSection, "ctc", "133;153;180;181;189;199;177;170;173;174;149");
-                    ctc = "133;153;180;181;189;199;177;170;173;174;149";
+                    ini.IniWriteValue(NumTagSection, "ctc", defaultCtc);
+                    ctc = defaultCtc;
                 }
                 outPath = ini.IniReadValue(settingSection, "outPath");
                 // An output path of "c:\" counts as unset and is replaced by the desktop folder,

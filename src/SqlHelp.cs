@@ -39,8 +39,9 @@ namespace NumMagicCube
             OleDbConnection conn= SqlHelp.GetConn();
             // Returns true only when at least one row was affected, so an update that matches no
             // rows reports false.
-            int count = new OleDbCommand(sql, conn).ExecuteNonQuery();
-            SqlHelp.Close(conn);           
+            int count;
+            try { count = new OleDbCommand(sql, conn).ExecuteNonQuery(); }
+            finally { SqlHelp.Close(conn); }
             return count > 0;
         }
         //查询数据表   
@@ -60,8 +61,9 @@ namespace NumMagicCube
         public static object GetSalar(string sql)
         {
             OleDbConnection conn= SqlHelp.GetConn();
-            object obj = new OleDbCommand(sql, conn).ExecuteScalar(); 
-            SqlHelp.Close(conn);      
+            object obj;
+            try { obj = new OleDbCommand(sql, conn).ExecuteScalar(); }
+            finally { SqlHelp.Close(conn); }
             return obj;
         }
         /// <summary>
@@ -88,10 +90,11 @@ namespace NumMagicCube
         }
         public static string SendUrlGet(string url, string code)
         {
+            HttpWebResponse httpWebResponse0 = null;
             try
             {
                 HttpWebRequest httpWebRequest0 = (HttpWebRequest)WebRequest.Create(url);
-                HttpWebResponse httpWebResponse0 = (HttpWebResponse)httpWebRequest0.GetResponse();
+                httpWebResponse0 = (HttpWebResponse)httpWebRequest0.GetResponse();
                 // ContentLength is -1 when the server sends no length, and that case reads to the
                 // end of the stream instead.
                 int length = (int)httpWebResponse0.ContentLength;
@@ -118,6 +121,8 @@ namespace NumMagicCube
             }
             catch (Exception ex)
             {
+                // A response that was got is released here too, so the connection is free again.
+                if (httpWebResponse0 != null) httpWebResponse0.Close();
                 // Failures come back as the exception message in place of the response text, so
                 // callers get a string either way.
                 return ex.Message;

@@ -40,7 +40,7 @@ namespace NumMagicCube.Tests
             DataMoudle.initSetting();
 
             var ini = DataMoudle.getINIFile();
-            const string cmmc = "134;135;136;137;138;139;147;150;151;152;154;157;158;159;187;188;183;182;184;178;172;198";
+            string cmmc = DataMoudle.defaultCmmc;
             string desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
             Assert.Equal(new[] { cmmc, desktop, "0" }, new[] { DataMoudle.cmmc, DataMoudle.outPath, DataMoudle.pathChangeChek.ToString() });
             Assert.Equal(new[] { cmmc, desktop, "0" }, new[] {
