@@ -90,15 +90,15 @@ namespace NumMagicCube
         }
         public static string SendUrlGet(string url, string code)
         {
-            HttpWebResponse httpWebResponse0 = null;
+            HttpWebResponse httpWebResponse = null;
             try
             {
-                HttpWebRequest httpWebRequest0 = (HttpWebRequest)WebRequest.Create(url);
-                httpWebResponse0 = (HttpWebResponse)httpWebRequest0.GetResponse();
+                HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
+                httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                 // ContentLength is -1 when the server sends no length, and that case reads to the
                 // end of the stream instead.
-                int length = (int)httpWebResponse0.ContentLength;
-                Stream stream = httpWebResponse0.GetResponseStream();
+                int length = (int)httpWebResponse.ContentLength;
+                Stream stream = httpWebResponse.GetResponseStream();
                 System.Text.Encoding encoding = System.Text.Encoding.GetEncoding(code);
                 StreamReader sr = new StreamReader(stream, encoding);
                 string str;
@@ -115,14 +115,14 @@ namespace NumMagicCube
                     str = new String(read, 0, count);
                 }
 
-                httpWebResponse0.Close();
+                httpWebResponse.Close();
                 sr.Close();
                 return str;
             }
             catch (Exception ex)
             {
                 // A response that was got is released here too, so the connection is free again.
-                if (httpWebResponse0 != null) httpWebResponse0.Close();
+                if (httpWebResponse != null) httpWebResponse.Close();
                 // Failures come back as the exception message in place of the response text, so
                 // callers get a string either way.
                 return ex.Message;
@@ -131,16 +131,16 @@ namespace NumMagicCube
         public static string Post(string url)
         {
             try {
-                HttpWebRequest httpWebRequest0 = (HttpWebRequest)WebRequest.Create(url);
-            httpWebRequest0.Method = "POST";
-            httpWebRequest0.ContentType = "application/x-www-form-urlencoded";
+                HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
+            httpWebRequest.Method = "POST";
+            httpWebRequest.ContentType = "application/x-www-form-urlencoded";
             // Closing the request stream without writing sends the POST with an empty body before
             // the response is requested.
-            httpWebRequest0.GetRequestStream().Close();
-            HttpWebResponse httpWebResponse0 = (HttpWebResponse)httpWebRequest0.GetResponse();
-            StreamReader streamReader = new StreamReader(httpWebResponse0.GetResponseStream());
+            httpWebRequest.GetRequestStream().Close();
+            HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+            StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream());
             string str = streamReader.ReadToEnd();
-            httpWebResponse0.Close();
+            httpWebResponse.Close();
             return str;
             }
             catch (Exception ex)
