@@ -23,9 +23,9 @@ namespace NumMagicCube
         /// A missing appSettings key yields null, so the built-in list after ?? applies; a key
         /// present but empty stays empty.
         /// </summary>
-        public static string defaultCmmc = Convert.ToString(ConfigurationSettings.AppSettings["defaultCmmc"])??"134;135;136;137;138;139;147;148;150;151;152;154;157;158;159;165;172;178;182;183;184;187;188;195;198";
-        public static string defaultCutc = Convert.ToString(ConfigurationSettings.AppSettings["defaultCutc"])??"130;131;132;145;146;155;156;166;167;171;175;176;185;186;196";
-        public static string defaultCtc = Convert.ToString(ConfigurationSettings.AppSettings["defaultCtc"])??"133;149;153;162;173;174;177;180;181;189;191;193;199";
+        public static string defaultCmmc = ConfigurationSettings.AppSettings["defaultCmmc"]??"134;135;136;137;138;139;147;148;150;151;152;154;157;158;159;165;172;178;182;183;184;187;188;195;198";
+        public static string defaultCutc = ConfigurationSettings.AppSettings["defaultCutc"]??"130;131;132;145;146;155;156;166;167;171;175;176;185;186;196";
+        public static string defaultCtc = ConfigurationSettings.AppSettings["defaultCtc"]??"133;149;153;162;173;174;177;180;181;189;191;193;199";
         public static string defaultWurl = "路径1|C:\\wm\\;路径2|C:\\wm2\\";
         public static string defaultBurl = "路径1|C:\\bm\\;路径2|C:\\bm2\\";
         public static string defaultOutPath = "c:\\";
@@ -34,12 +34,12 @@ namespace NumMagicCube
         public static string setFileName = "MagicPhoneNum.INI";//配置文件名
         public static string NumTagSection = "NumTagSetting";//号段配置的Section名
         public static string settingSection = "Setting";//一般信息配置Section名
-        public static string pre2 = "13;15;14;16;17;18;19";
+        public static string pre2 = defaultPre2;
         public static string cmmc = defaultCmmc;
         public static string cutc = defaultCutc;
         public static string ctc = defaultCtc;
-        public static string Wurl = "路径1|C:\\wm\\;路径2|C:\\wm2\\";
-        public static string Burl = "路径1|C:\\bm\\;路径2|C:\\bm2\\";
+        public static string Wurl = defaultWurl;
+        public static string Burl = defaultBurl;
         public static string outPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
         public static int pathChangeChek=0;
         public static Dictionary<string, string> prvcCityData = new Dictionary<string, string>();
@@ -87,8 +87,8 @@ namespace NumMagicCube
                 pre2 = ini.IniReadValue(NumTagSection, "pre2");
                 if (pre2==null || pre2.Length==0 )
                 {
-                    ini.IniWriteValue(NumTagSection, "pre2", "13;15;14;16;17;18;19");
-                    pre2 = "13;15;14;16;17;18;19";
+                    ini.IniWriteValue(NumTagSection, "pre2", defaultPre2);
+                    pre2 = defaultPre2;
                 }
                 cmmc = ini.IniReadValue(NumTagSection, "cmmc");
                 if (cmmc == null || cmmc.Length == 0)
@@ -111,7 +111,7 @@ namespace NumMagicCube
                 outPath = ini.IniReadValue(settingSection, "outPath");
                 // An output path of "c:\" counts as unset and is replaced by the desktop folder,
                 // in the file as well as in memory.
-                if (outPath == null || outPath.Length == 0 || outPath.ToLower().Equals("c:\\"))
+                if (outPath == null || outPath.Length == 0 || outPath.ToLower().Equals(defaultOutPath))
                 {
                     ini.IniWriteValue(settingSection, "outPath", System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop));
                     outPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
@@ -119,14 +119,14 @@ namespace NumMagicCube
                 Wurl = ini.IniReadValue(NumTagSection, "Wurl");
                 if (Wurl == null || Wurl.Length == 0)
                 {
-                    ini.IniWriteValue(NumTagSection, "Wurl", "路径1|C:\\wm\\;路径2|C:\\wm2\\");
-                    Wurl = "路径1|C:\\wm\\;路径2|C:\\wm2\\";
+                    ini.IniWriteValue(NumTagSection, "Wurl", defaultWurl);
+                    Wurl = defaultWurl;
                 }
                 Burl = ini.IniReadValue(NumTagSection, "Burl");
                 if (Burl == null || Burl.Length == 0)
                 {
-                    ini.IniWriteValue(NumTagSection, "Burl", "路径1|C:\\bm\\;路径2|C:\\bm2\\");
-                    Burl = "路径1|C:\\bm\\;路径2|C:\\bm2\\";
+                    ini.IniWriteValue(NumTagSection, "Burl", defaultBurl);
+                    Burl = defaultBurl;
                 }
                 addStr = ini.IniReadValue(settingSection, "pathChangeChek");
                 // The value must be exactly one character, 0 or 1. Anything else is rewritten with
